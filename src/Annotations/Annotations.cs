@@ -59,6 +59,21 @@ namespace CalroVex.Mercury.GeneralUI.Annotations
     [AttributeUsage(AttributeTargets.Method, Inherited = true)]
     public sealed class PureAttribute : Attribute {}
 
+    /// <summary>
+    /// Marks a parameter that must not be given null, or a member that never holds or returns it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public sealed class NotNullAttribute : Attribute {}
+
+    /// <summary>
+    /// Marks a parameter whose string value is a path to a file or folder. It is not sealed, so
+    /// that the ASP.NET MVC area and view attributes can derive from it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute {
+      public PathReferenceAttribute() {}
+    }
+
     // ASP.NET MVC attributes
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
