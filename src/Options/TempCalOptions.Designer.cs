@@ -132,7 +132,8 @@ namespace CalroVex.Mercury.GeneralUI.Options
             this.nameID.DefaultCellStyle = dataGridViewCellStyle1;
             resources.ApplyResources(this.nameID, "nameID");
             this.nameID.Name = "nameID";
-            this.nameID.ReadOnly = true;
+            // Not read-only as a whole: FillRow locks the names of built-in rows, and Mono's grid,
+            // unlike .NET's, lets no cell of a read-only column be edited.
             this.nameID.SortMode = global::System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // 
             // MaterialType

@@ -106,7 +106,9 @@ namespace CalroVex.Mercury.GeneralUI.Options
                 return;
             }
             object value = standardsGrid[e.ColumnIndex, e.RowIndex].Value;
-            UpdateCell(e.RowIndex, e.ColumnIndex, value as string);
+            // Mono's grid gives an edited number back in the type of the value it replaced, where
+            // .NET gives the typed text, so the value is read as text either way.
+            UpdateCell(e.RowIndex, e.ColumnIndex, value?.ToString());
         }
 
         private void OnCellContentClick(object sender, DataGridViewCellEventArgs e)
@@ -408,14 +410,6 @@ namespace CalroVex.Mercury.GeneralUI.Options
                         {
                             stdData.UserName = valStr;
                             mainPanel.Dirty = true;
-                            // :-/ working around DataModel PreviousStandard design limitation. 
-                            // Name is the primary key for this list, so add again to be sure the Name-sort gets redone
-                            if (isUserRow(iRow) && iRow < mainPanel.ModifiedList.Count )
-                            {
-                                var originalRow = mainPanel.ModifiedList.ElementAt(iRow);
-                                mainPanel.ModifiedList.Remove(originalRow);
-                                mainPanel.ModifiedList.Add(stdData);
-                            }
                         }
                         break;
                     case iMaterial:
