@@ -224,15 +224,18 @@ namespace CalroVex.Mercury.GeneralUI.Tests
             {
                 dialog.Click("addRow");
                 int row = dialog.Grid.RowCount - 1;
-                int shown = TAMessageBox.Shown.Count;
                 dialog.Edit(0, row, "indium");
 
                 Assert.Equal("New Standard", dialog.Panel.ModifiedList[row].UserName);
-                for (int wait = 0; wait < 100 && TAMessageBox.Shown.Count == shown; wait++)
+                Form box = null;
+                for (int wait = 0; wait < 100 && box == null; wait++)
                 {
                     Thread.Sleep(50);
+                    box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == Resources.BadStandardNameTitle);
                 }
-                Assert.Contains(TAMessageBox.Shown.Skip(shown), x => x[0] == Resources.BadStandardNameTitle && x[1] == Resources.DuplicateStandardName);
+                Assert.NotNull(box);
+                Assert.Contains(TAMessageBox.Shown, x => x[0] == Resources.BadStandardNameTitle && x[1] == Resources.DuplicateStandardName);
+                box.Invoke(new Action(box.Close));
             }
         }
 

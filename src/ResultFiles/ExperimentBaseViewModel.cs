@@ -511,11 +511,9 @@ namespace CalroVex.Mercury.GeneralUI.ResultFiles
                     // instead of throwing.
                     return (InstrumentModels)Enum.Parse(type, Results.Metadata["instrumenttype"]);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // This message reads the same metadata key again, so a missing key throws
-                    // again inside the catch.
-                    MainAppNotify.NotifyNoDialogDebug($"Failed to parse {Results.Metadata["instrumenttype"]} to a InstrumentModelsEnum");
+                    MainAppNotify.NotifyNoDialogDebug($"Failed to parse instrumenttype to a InstrumentModelsEnum: {e.Message}");
                     return InstrumentModels.THERMAL;
                 }
             }
