@@ -134,7 +134,7 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
             //Make sure the filename has no invalid characters in it.
             string invalidFilenameChars = new string(Path.GetInvalidFileNameChars());
-            if (fileName.Contains(invalidFilenameChars))
+            if (fileName.IndexOfAny(invalidFilenameChars.ToCharArray()) >= 0)
             {
                 return false;
             }
@@ -161,7 +161,7 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
             //Make sure the file path has no invalid values in it
             invalidFilenameChars = new string(Path.GetInvalidPathChars());
-            if (fullPathName.Contains(invalidFilenameChars))
+            if (fullPathName.IndexOfAny(invalidFilenameChars.ToCharArray()) >= 0)
             {
                 return false;
             }
