@@ -199,6 +199,11 @@ namespace CalroVex.Mercury.GeneralUI.Tests
                 Assert.Equal("", dialog.Grid[3, row].Value);
                 Assert.True(dialog.Grid[3, row].ReadOnly);
                 Assert.Equal("Delete", dialog.Grid[4, row].Value);
+
+                dialog.Choose(1, row, "Melt Point");
+                Assert.False(added.IsCurie);
+                Assert.Equal(25f, dialog.Grid[3, row].Value);
+                Assert.False(dialog.Grid[3, row].ReadOnly);
             }
         }
 

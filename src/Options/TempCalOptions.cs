@@ -89,9 +89,9 @@ namespace CalroVex.Mercury.GeneralUI.Options
 
         private void OnCellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            // A duplicate name is replaced in the cell by CheckUniqueStandard, and the return
-            // skips UpdateCell, so the model keeps its previous name.
-            if ((e.ColumnIndex == 0) && !CheckUniqueStandard(sender as DataGridView, e.RowIndex, e.ColumnIndex, UniqueSampleName(Properties.Resources.NewStandard)))
+            // A duplicate name is replaced in the cell by CheckUniqueStandard with the standard's
+            // previous name, and the return skips UpdateCell, so the model keeps that name too.
+            if ((e.ColumnIndex == 0) && !CheckUniqueStandard(sender as DataGridView, e.RowIndex, e.ColumnIndex, mainPanel.ModifiedList.ElementAt(e.RowIndex).UserName))
             {
                 // The message box is shown on another task so that CellEndEdit returns without
                 // waiting for the user.
@@ -253,11 +253,17 @@ namespace CalroVex.Mercury.GeneralUI.Options
         {
             // Fills the cell with the background colour and draws only the border, so a null
             // button value shows an empty framed cell while the column width stays the same.
-            e.Graphics.FillRectangle(new SolidBrush(this.standardsGrid.BackgroundColor), e.CellBounds);
+            using (SolidBrush brush = new SolidBrush(this.standardsGrid.BackgroundColor))
+            {
+                e.Graphics.FillRectangle(brush, e.CellBounds);
+            }
             Rectangle border = e.CellBounds;
             border.Width -= 1;
             border.Height -= 1;
-            e.Graphics.DrawRectangle(new Pen(this.standardsGrid.GridColor), border);
+            using (Pen pen = new Pen(this.standardsGrid.GridColor))
+            {
+                e.Graphics.DrawRectangle(pen, border);
+            }
             // Handled stops the default painting, which would otherwise draw a button with no
             // text.
             e.Handled = true;
@@ -371,6 +377,7 @@ namespace CalroVex.Mercury.GeneralUI.Options
             else
             {
                 standardsGrid[iHfRef, iRow].Value = standard.UserEnthalpy;
+                standardsGrid[iHfRef, iRow].ReadOnly = false;
             }
             standardsGrid[iHfRef, iRow].Style.Font = markEnthalpy || isUserStandard ? this._boldFont : this._defFont;
             standardsGrid[iHfRef, iRow].ToolTipText = markEnthalpy ? Properties.Resources.OptionDSCStandards_fillRow_Default__ + standard.DefaultEnthalpy.ToString("F2") : "";
