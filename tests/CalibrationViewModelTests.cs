@@ -9,6 +9,7 @@ using CalroVex.CommonComponents.Analysis.Models;
 using CalroVex.CommonComponents.Analysis.Models.Thermal2;
 using CalroVex.CommonComponents.General;
 using CalroVex.CommonComponents.ResultsHandler;
+using CalroVex.CommonComponents.ResultsHandler.InstrumentGeneral;
 using CalroVex.InstrumentSupport;
 using CalroVex.Mercury.General;
 using CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI;
@@ -84,6 +85,47 @@ namespace CalroVex.Mercury.GeneralUI.Tests
             }
         }
 
+        /// <summary>
+        /// A document of the host whose graph views hand back no analysis model: each look at its
+        /// views finds such a view last.
+        /// </summary>
+        private sealed class RefusingViewsDoc : IResultsDoc
+        {
+            private sealed class RefusingView : IAnalyseableView
+            {
+                public bool UseUIThreadForNextAnalysis { get; set; }
+
+                public AnalysisModel CreateAndInitializeAnalysis(AnalysisModel model)
+                {
+                    return null;
+                }
+
+                public void AcceptAnalysis()
+                {
+                }
+
+                public void ExecuteCommand(string command)
+                {
+                }
+            }
+
+            public RefusingViewsDoc(ResultsFile results, IInstrument instrument)
+            {
+                Results = results;
+                Instrument = instrument;
+            }
+
+            public ResultsFile Results { get; }
+            public IInstrument Instrument { get; }
+            public string FileName { get; set; }
+            public List<object> PhysicalViews => new List<object> { new RefusingView() };
+
+            public bool Save()
+            {
+                return false;
+            }
+        }
+
         private readonly Guid _x = Guid.NewGuid();
         private readonly Guid _y = Guid.NewGuid();
         private readonly string _name = "Indium " + Guid.NewGuid().ToString("N");
@@ -104,7 +146,7 @@ namespace CalroVex.Mercury.GeneralUI.Tests
             _zone.Matrix[_y] = new double[] { 5, 4, 3, 1, 2, 6, 7, 9, 8, 4, 0 };
             _zone.Comments.Add("Polynomial,3");
             _results.Zones.Add(_zone);
-            _doc = new ResultsDoc(_results, _instrument, _name);
+            _doc = new ResultsDoc(_results, _instrument, Path.Combine(Path.GetTempPath(), _name));
         }
 
         public void Dispose()
@@ -245,7 +287,6 @@ namespace CalroVex.Mercury.GeneralUI.Tests
         {
             var viewModel = new CalibrationViewModel(_doc);
             Assert.Equal(AutoCalAction.NoAction, viewModel.AnalysisMode);
-            SetScalar(ThermalScalarIds.AutoAnalysisMode, 0);
             viewModel.AnalysisMode = AutoCalAction.Apply;
             Assert.Equal(AutoCalAction.Apply, viewModel.AnalysisMode);
 
@@ -349,6 +390,21 @@ namespace CalroVex.Mercury.GeneralUI.Tests
             Assert.Equal(PeakIntegrationLinearBaseline.SecondOrder, step.LinearBaselineType);
             Assert.True(step.CalculateOnset);
             Assert.Equal(new[] { 1.0, 5 }, step.LimitParameters.Take(2).Select(x => x.Value));
+        }
+
+        [Fact]
+        public void AnalysesThatTheViewRefusesAreLeftAloneOnceApplyWasPressed()
+        {
+            var viewModel = new CalibrationViewModel(new RefusingViewsDoc(_results, _instrument)) { AppliedPressed = true };
+
+            viewModel.ShowExperiment(_x, _y, _zone.ProcedureId, 1, 5, 6);
+            viewModel.ShowExperiment(_x, _y, _zone.ProcedureId, 1, 5, PeakIntegrationBaseline.Linear);
+            viewModel.ShowOnsetExperiment(_x, _y, _zone.ProcedureId, 1, 9, true);
+            viewModel.ShowSignalMinExperiment(_x, _y, _zone.ProcedureId, 1, 9);
+            viewModel.ShowTGAOnsetExperiment(_x, _y, _zone.ProcedureId, 2, 8);
+            viewModel.ShowPolynomialExperiment(_x, _y, _zone);
+
+            Assert.Equal(0, viewModel.AnalysisChanges);
         }
 
         [Theory]

@@ -103,10 +103,11 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
             {
                 foreach (ICalibrationSummaryBase c in this.CalibrationSummaries)
                 {
-                    // Only a calibration that has not been applied is renamed after the document.
-                    // BuildCalibrationFile later uses CalibrationSummaries[0].Name as the saved
-                    // file name, so an applied file keeps the name it was saved under.
-                    c.Name = AnalysisDocument.FileName;
+                    // Only a calibration that has not been applied is renamed after the document's
+                    // file name, without its folder. BuildCalibrationFile later uses
+                    // CalibrationSummaries[0].Name as the saved file name inside the calibration
+                    // folder, so an applied file keeps the name it was saved under.
+                    c.Name = Path.GetFileName(AnalysisDocument.FileName);
                 }
             }
 
@@ -230,6 +231,11 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
                 if (AnalysisDocument != null)
                 {
                     ScalarBucket bucket = AnalysisDocument.Results.ScalarPool.MainBucket;
+                    // The scalar is added first when missing, since the indexer needs it to exist.
+                    if (!bucket.Contains(ThermalScalarIds.AutoAnalysisMode))
+                    {
+                        bucket.Add(ThermalScalarIds.AutoAnalysisMode);
+                    }
                     // The enum is stored as its int value in the main scalar bucket, and the
                     // getter casts it back.
                     bucket[ThermalScalarIds.AutoAnalysisMode].SetValue((int)value);
@@ -632,7 +638,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
                     // edit mode.
                     if (AppliedPressed || !EnableDisableApply(null))
                     {
-                        newModel.EditingDisabled = true;
+                        if (newModel != null)
+                        {
+                            newModel.EditingDisabled = true;
+                        }
                     }
                     else
                     {
@@ -702,7 +711,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
                         if (AppliedPressed || !EnableDisableApply(null))
                         {
-                            newModel.EditingDisabled = true;
+                            if (newModel != null)
+                            {
+                                newModel.EditingDisabled = true;
+                            }
                         }
                         else
                         {
@@ -798,7 +810,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
                         if (AppliedPressed || !EnableDisableApply(null))
                         {
-                            newModel.EditingDisabled = true;
+                            if (newModel != null)
+                            {
+                                newModel.EditingDisabled = true;
+                            }
                         }
                         else
                         {
@@ -861,7 +876,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
                         if (AppliedPressed || !EnableDisableApply(null))
                         {
-                            newModel.EditingDisabled = true;
+                            if (newModel != null)
+                            {
+                                newModel.EditingDisabled = true;
+                            }
                         }
                         else
                         {
@@ -925,7 +943,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
                         if (AppliedPressed || !EnableDisableApply(null))
                         {
-                            newModel.EditingDisabled = true;
+                            if (newModel != null)
+                            {
+                                newModel.EditingDisabled = true;
+                            }
                         }
                         else
                         {
@@ -986,7 +1007,10 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
                         if (AppliedPressed || !EnableDisableApply(null))
                         {
-                            newModel.EditingDisabled = true;
+                            if (newModel != null)
+                            {
+                                newModel.EditingDisabled = true;
+                            }
                         }
                         else
                         {
