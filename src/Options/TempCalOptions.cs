@@ -55,19 +55,19 @@ namespace CalroVex.Mercury.GeneralUI.Options
             {
                 if (!_instrument.TheMercuryInstrument.Cortex.IsDtaEnabled)
                 {
-                    this.standardsGrid.Columns[1].Visible = false;
+                    this.standardsGrid.Columns[iMaterial].Visible = false;
                 }
-                this.standardsGrid.Columns[3].Visible = false;// QT-171 Hide Reference Enthalpy for DSC2500
+                this.standardsGrid.Columns[iHfRef].Visible = false;// QT-171 Hide Reference Enthalpy for DSC2500
             }
             else if(_instrument.InstrumentType != InstrumentType.DSC3) 
             {
-                this.standardsGrid.Columns[1].Visible = false; // hide the Material Type column
+                this.standardsGrid.Columns[iMaterial].Visible = false; // hide the Material Type column
             }
             // The button column width is set from the grid width minus the header and the name,
             // temperature and enthalpy columns, with 2 pixels spare for the border.
             this.standardsGrid.EditMode = DataGridViewEditMode.EditOnEnter;
             // button column takes the remaining width
-            this.standardsGrid.Columns[4].Width = this.standardsGrid.Width - this.standardsGrid.RowHeadersWidth - this.standardsGrid.Columns[0].Width - this.standardsGrid.Columns[3].Width - this.standardsGrid.Columns[2].Width-2; 
+            this.standardsGrid.Columns[iBtnCol].Width = this.standardsGrid.Width - this.standardsGrid.RowHeadersWidth - this.standardsGrid.Columns[iName].Width - this.standardsGrid.Columns[iHfRef].Width - this.standardsGrid.Columns[iTmRef].Width-2; 
             // The bold and regular fonts are made once here and shared by every cell, which
             // FillRow switches between.
             this._boldFont = new System.Drawing.Font(this.standardsGrid.Font, FontStyle.Bold);
@@ -91,7 +91,7 @@ namespace CalroVex.Mercury.GeneralUI.Options
         {
             // A duplicate name is replaced in the cell by CheckUniqueStandard with the standard's
             // previous name, and the return skips UpdateCell, so the model keeps that name too.
-            if ((e.ColumnIndex == 0) && !CheckUniqueStandard(sender as DataGridView, e.RowIndex, e.ColumnIndex, mainPanel.ModifiedList.ElementAt(e.RowIndex).UserName))
+            if ((e.ColumnIndex == iName) && !CheckUniqueStandard(sender as DataGridView, e.RowIndex, e.ColumnIndex, mainPanel.ModifiedList.ElementAt(e.RowIndex).UserName))
             {
                 // The message box is shown on another task so that CellEndEdit returns without
                 // waiting for the user.
@@ -130,12 +130,12 @@ namespace CalroVex.Mercury.GeneralUI.Options
             if (_instrument.InstrumentType == InstrumentType.DSC3 || _instrument.InstrumentType == InstrumentType.DSC2500)
             {
                 newItem = new MercuryTemperatureKCellStandard(DefaultStandardsEnum.UserStandard,
-                   UniqueSampleName(Properties.Resources.NewStandard),100f,25.0f);
+                   UniqueStandardName(Properties.Resources.NewStandard),100f,25.0f);
             }
             else
             {
                 newItem = new MercuryTemperatureKCellStandard(DefaultStandardsEnum.UserStandard,
-                   UniqueSampleName(Properties.Resources.NewStandard), 0, 25.0f);
+                   UniqueStandardName(Properties.Resources.NewStandard), 0, 25.0f);
             }
 
             // On DSC2500 new standards are Curie points, so FillRow leaves their enthalpy blank
@@ -154,7 +154,6 @@ namespace CalroVex.Mercury.GeneralUI.Options
             FillRow(rowNo, newItem);
             // Explicitly unlocks the name, since the name column is read-only by default.
             standardsGrid[iName, rowNo].ReadOnly = false;
-            return;
         }
         /// <summary>
         /// Reset one row back to default, either deleting or reverting to factory values
@@ -183,7 +182,7 @@ namespace CalroVex.Mercury.GeneralUI.Options
         /// </summary>
         /// <param name="baseName">the original name</param>
         /// <returns>new name that will be unique or the original if it already was</returns>
-        private string UniqueSampleName([Localizable(false)] string baseName)
+        private string UniqueStandardName([Localizable(false)] string baseName)
         {
             // Picks the first free numeric suffix: if "Name" and "Name1" exist, the result is
             // "Name2". The check is case-sensitive, unlike CheckUniqueStandard.
@@ -336,7 +335,7 @@ namespace CalroVex.Mercury.GeneralUI.Options
             bool isUserStandard = isUserRow(iRow);
             // name
             standardsGrid[iName, iRow].Value = standard.UserName;
-            standardsGrid[iName, iRow].Style.Font = isUserStandard ? this._boldFont : this._defFont; ;
+            standardsGrid[iName, iRow].Style.Font = isUserStandard ? this._boldFont : this._defFont;
             standardsGrid[iName, iRow].ReadOnly = ! isUserStandard;
             // material type
             standardsGrid[iMaterial, iRow].Value = standard.IsCurie
@@ -383,7 +382,6 @@ namespace CalroVex.Mercury.GeneralUI.Options
             standardsGrid[iHfRef, iRow].ToolTipText = markEnthalpy ? Properties.Resources.OptionDSCStandards_fillRow_Default__ + standard.DefaultEnthalpy.ToString("F2") : "";
             // row header text
             standardsGrid.Rows[iRow].HeaderCell.Value = (iRow + 1).ToString(CultureInfo.InvariantCulture);
-            bool markPost = markTemp || markEnthalpy;
             // reset button
             
             if (isUserStandard)
@@ -398,7 +396,7 @@ namespace CalroVex.Mercury.GeneralUI.Options
             }
         }
         /// <summary>
-        /// based on what col was edited, change the underlying MercuryTemoreratureKCellStandard item
+        /// based on what col was edited, change the underlying MercuryTemperatureKCellStandard item
         /// </summary>
         /// <param name="iRow">the row that was edited</param>
         /// <param name="iCol">the column that was edited</param>
@@ -483,13 +481,13 @@ namespace CalroVex.Mercury.GeneralUI.Options
                 string curValue = grid[columnIndex, rowIndex].Value as string;
                 for (int rIndex = 0; rIndex < grid.Rows.Count; rIndex++)
                 {
-                    string variable = grid[0, rIndex].Value as string;
-                    if ((string.Compare(curValue, variable,true,CultureInfo.CurrentUICulture) == 0) && rIndex != rowIndex)
+                    string rowName = grid[iName, rIndex].Value as string;
+                    if ((string.Compare(curValue, rowName,true,CultureInfo.CurrentUICulture) == 0) && rIndex != rowIndex)
                     {
-                        grid[0, rIndex].Selected = false;
+                        grid[iName, rIndex].Selected = false;
                         // The clashing cell is overwritten with defaultName so that the grid does
                         // not keep the duplicate.
-                        grid[0, rowIndex].Value = defaultName;
+                        grid[iName, rowIndex].Value = defaultName;
                         return false;
                     }
                 }
