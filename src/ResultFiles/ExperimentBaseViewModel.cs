@@ -105,7 +105,6 @@ namespace CalroVex.Mercury.GeneralUI.ResultFiles
             // four times.
             var records = Results.Records
                 .OfType<MercuryGetRecord>()
-                .Select<MercuryGetRecord, MercuryGetRecord>(item => item)
                 .ToList();
 
             switch (channel)
@@ -506,10 +505,9 @@ namespace CalroVex.Mercury.GeneralUI.ResultFiles
             {
                 try
                 {
-                    var type = typeof(InstrumentModels);
                     // Any parse failure, including a missing metadata key, falls back to THERMAL
                     // instead of throwing.
-                    return (InstrumentModels)Enum.Parse(type, Results.Metadata["instrumenttype"]);
+                    return (InstrumentModels)Enum.Parse(typeof(InstrumentModels), Results.Metadata["instrumenttype"]);
                 }
                 catch (Exception e)
                 {
