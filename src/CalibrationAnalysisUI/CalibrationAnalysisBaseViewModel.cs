@@ -134,8 +134,7 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
             string fileName = this.CalibrationSummaries[0].Name;
 
             //Make sure the filename has no invalid characters in it.
-            string invalidFilenameChars = new string(Path.GetInvalidFileNameChars());
-            if (fileName.IndexOfAny(invalidFilenameChars.ToCharArray()) >= 0)
+            if (fileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             {
                 return false;
             }
@@ -161,8 +160,7 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
             fullPathName = Path.Combine(filepath, fileName);
 
             //Make sure the file path has no invalid values in it
-            invalidFilenameChars = new string(Path.GetInvalidPathChars());
-            if (fullPathName.IndexOfAny(invalidFilenameChars.ToCharArray()) >= 0)
+            if (fullPathName.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
             {
                 return false;
             }
@@ -178,7 +176,7 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
         public bool SaveCalibrationFile(IMercuryInstrument _mercuryInstrument, string fileNameNew, IResultsDoc doc, string calTypeStr)
         {
             string path;
-            string str2;
+            string message;
             bool res = false;
 
             if (this.BuildCalibrationFile(out path))
@@ -190,20 +188,20 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
                 doc.FileName = path;
                 if (doc.Save())
                 {
-                    str2 = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveOk, calTypeStr, path);
-                    MainAppNotify.NotifyNoDialog(PublicInterfaces.Utils.Enums.NotificationLevel.Event, 0x2a30, str2 , null, false);
+                    message = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveOk, calTypeStr, path);
+                    MainAppNotify.NotifyNoDialog(PublicInterfaces.Utils.Enums.NotificationLevel.Event, 0x2a30, message, null, false);
                     res = true; // success
                 }
                 else
                 {
-                    str2 = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveFailed, calTypeStr, path);
-                    MainAppNotify.NotifyDialog(PublicInterfaces.Utils.Enums.NotificationLevel.WarningCancel, 0x2a31, str2, null, false, false, null);
+                    message = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveFailed, calTypeStr, path);
+                    MainAppNotify.NotifyDialog(PublicInterfaces.Utils.Enums.NotificationLevel.WarningCancel, 0x2a31, message, null, false, false, null);
                 }
             }
             else
             {
-                str2 = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveException, calTypeStr);
-                MainAppNotify.NotifyDialog(PublicInterfaces.Utils.Enums.NotificationLevel.WarningCancel, 0x2a31, str2, null, false, false, null);
+                message = string.Format(ThermalResources.Properties.Resources.CalFactory_SaveException, calTypeStr);
+                MainAppNotify.NotifyDialog(PublicInterfaces.Utils.Enums.NotificationLevel.WarningCancel, 0x2a31, message, null, false, false, null);
             }
             return res;
         }   
@@ -584,9 +582,6 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
             // A document passed in takes precedence over AnalysisDocument.
             IResultsDoc realDoc = fileToSendFrom == null ? AnalysisDocument : fileToSendFrom;
 
-            Guid xVarId = xVariable;
-            Guid yVarId = yVariable;
-
             ResultsZone zone;
 
             IDocViewApp app = MainApp.App as IDocViewApp;
@@ -603,8 +598,8 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
             }
 
             GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-            axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-            axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+            axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+            axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
             if (app != null)
             {
@@ -670,16 +665,13 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
 
             if(AnalysisDocument != null)
             {
-                Guid xVarId = xVariable;
-                Guid yVarId = yVariable;
-
                 if(AnalysisDocument != null)
                 { 
                     ResultsZone zone = AnalysisDocument.Results.GetZoneFromProcedureId(fileProcedureId);
 
                     GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
                     IDocViewApp app = MainApp.App as IDocViewApp;
                     if (app != null)
@@ -734,16 +726,13 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
         {
             if (AnalysisDocument != null)
             {
-                Guid xVarId = xVariable;
-                Guid yVarId = yVariable;
-
                 if (AnalysisDocument != null)
                 {
                     ResultsZone zone = AnalysisDocument.Results.GetZoneFromProcedureId(fileProcedureId);
 
                     GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
                     IDocViewApp app = MainApp.App as IDocViewApp;
                     if (app != null)
@@ -833,16 +822,13 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
         {
             if (AnalysisDocument != null)
             {
-                Guid xVarId = xVariable;
-                Guid yVarId = yVariable;
-
                 if (AnalysisDocument != null)
                 {
                     ResultsZone zone = AnalysisDocument.Results.GetZoneFromProcedureId(fileProcedureId);
 
                     GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
                     IDocViewApp app = MainApp.App as IDocViewApp;
                     if (app != null)
@@ -867,7 +853,6 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
                             step.LimitParameters[(int)SignalMinSignal.LimitL].Value = leftLimit;
                             step.LimitParameters[(int)SignalMinSignal.LimitR].Value = rightLimit;
                             signalMinModel.Start(); // requried so that we can calc the value later
-                            double temp = step.OutputParameters[(int)SignalMinSignal.XOfT].Value;
                         }
 
                         AnalysisModel newModel = view.CreateAndInitializeAnalysis(signalMinModel);
@@ -899,16 +884,13 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
         {
             if (AnalysisDocument != null)
             {
-                Guid xVarId = xVariable;
-                Guid yVarId = yVariable;
-
                 if (AnalysisDocument != null)
                 {
                     ResultsZone zone = AnalysisDocument.Results.GetZoneFromProcedureId(fileProcedureId);
 
                     GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
                     IDocViewApp app = MainApp.App as IDocViewApp;
                     if (app != null)
@@ -965,9 +947,6 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
         {
             if (AnalysisDocument != null)
             {
-                Guid xVarId = xVariable;
-                Guid yVarId = yVariable;
-
                 if (AnalysisDocument != null)
                 {
                     // The term count is the second comma-separated field of the first zone comment
@@ -976,8 +955,8 @@ namespace CalroVex.Mercury.GeneralUI.CalibrationAnalysisUI
                     int termCount = int.Parse(zone.GetComments().Find(x => x.Contains("Polynomial")).Split(',')[1]);
 
                     GraphAxisDefaultsCollection axisDefaults = new GraphAxisDefaultsCollection();
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVarId); // x axis
-                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVarId); // y axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axx, xVariable); // x axis
+                    axisDefaults.AddVariable((int)AnalysisAxis.Axy2, yVariable); // y axis
 
                     IDocViewApp app = MainApp.App as IDocViewApp;
                     if (app != null)
